@@ -30,7 +30,7 @@ namespace WindowsEventTools {
                 if (mode == "-c") {
                     // Resource id passed to RegisterDisplayName as the display-name message in the
                     // registered file.
-                    long level = 5001L;
+                    long displayNameResourceId = 5001L;
                     if (EventLog.Exists(logName) == false) {
                         // Create log file
                         Console.WriteLine("Create Source {0}", logName);
@@ -49,7 +49,7 @@ namespace WindowsEventTools {
                             EventLog newEventLog = new EventLog(logName, ".", logName);
                             if (resource_file_path.Length > 0) {
                                 Console.WriteLine("Registering new source {0} for event log {1}.", sourceData.Source, sourceData.LogName);
-                                newEventLog.RegisterDisplayName(resource_file_path, level);
+                                newEventLog.RegisterDisplayName(resource_file_path, displayNameResourceId);
                             }
                         } else {
                             EventLog.CreateEventSource(sourceData);
